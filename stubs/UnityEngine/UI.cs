@@ -6,20 +6,20 @@ namespace UnityEngine
 
 namespace UnityEngine.UI
 {
-    public class Text : Behaviour
+    public class Text : Component
     {
         public string text = "";
         public TextAnchor alignment;
         public int fontSize;
     }
 
-    public class Image : Behaviour
+    public class Image : Component
     {
         public Color color = Color.white;
         public Sprite sprite;
     }
 
-    public class Toggle : Behaviour
+    public class Toggle : Component
     {
         public bool isOn;
     }
