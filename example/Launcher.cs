@@ -309,7 +309,7 @@ public class Launcher
         StringBuilder text = new StringBuilder();
         if (uiManager.timerTransform.gameObject.activeInHierarchy)
         {
-            text.AppendLine(uiManager.timerTransform.GetComponent<Text>().text + " at " + (Vector2)uiManager.timerTransform.position);
+            text.AppendLine(uiManager.timerTransform.GetComponent<Text>().text + " at " + pixels(uiManager.timerTransform.position));
         }
         if (uiManager.confirmBox.gameObject.activeInHierarchy) text.AppendLine("confirm: " + uiManager.confirmText.text);
         text.AppendLine("grid overlay: " + (uiManager.grid.gameObject.activeInHierarchy ? uiManager.grid.sprite.name : "off"));
@@ -317,8 +317,13 @@ public class Launcher
         if (((Color32)uiManager.resetImage.color).a > 0) text.AppendLine("reset flash");
         foreach (RectTransform arrow in uiManager.buttonTransforms)
         {
-            text.AppendLine(arrow.gameObject.name + " at " + (Vector2)arrow.position + " size " + arrow.sizeDelta.x + " opacity " + ((Color32)arrow.GetComponent<Image>().color).a);
+            text.AppendLine(arrow.gameObject.name + " at " + pixels(arrow.position) + " size " + Math.Round(arrow.sizeDelta.x, 1) + " opacity " + ((Color32)arrow.GetComponent<Image>().color).a);
         }
         return text.ToString();
+    }
+
+    static string pixels(Vector3 position)
+    {
+        return "(" + Math.Round(position.x, 1) + ", " + Math.Round(position.y, 1) + ")";
     }
 }

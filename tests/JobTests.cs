@@ -29,12 +29,13 @@ public class JobTests
         launcher.Run("drag posXThumb 200");
         launcher.Run("click GridCheckbox");
         launcher.Run("click AnimCheckbox");
+        launcher.Run("click AnimCheckbox");
         Assert.Equal(0.5f, PlayerPrefs.GetFloat("buttonSizeSlider"), 4);
         Assert.Equal(1, PlayerPrefs.GetInt("gridDisabled"));
-        Assert.Equal(1, PlayerPrefs.GetInt("resetAnimDisabled"));
+        Assert.Equal(0, PlayerPrefs.GetInt("resetAnimDisabled"));
 
         string again = new Launcher(7).Run("click Settings");
-        Assert.Contains("sizeThumb(x=540) opacityThumb(x=578) spreadThumb(x=164) posXThumb(x=190) posYThumb(x=613) GridCheckbox[ ] AnimCheckbox[ ]", again);
+        Assert.Contains("sizeThumb(x=540) opacityThumb(x=578) spreadThumb(x=164) posXThumb(x=190) posYThumb(x=613) GridCheckbox[ ] AnimCheckbox[x]", again);
     }
 
     [Theory]
