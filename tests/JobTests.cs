@@ -87,7 +87,7 @@ public class JobTests
         Assert.Equal(".P...", Play.row(launcher, 0));
         launcher.Run("click RightArrow");
         Assert.Equal("..P..", Play.row(launcher, 0));
-        foreach (string key in Play.pathToFinish()) { launcher.Run("key " + key); }
+        Play.walkToRow(launcher, 7);
         Assert.True(Play.player.levelComplete);
         Assert.Equal(7, Play.player.position.y);
         Assert.Contains("P", Play.row(launcher, 7));
@@ -142,11 +142,7 @@ public class JobTests
         Launcher launcher = Play.game(2, 1, 2);
         Assert.Equal(15, Play.timer(launcher.Run("wait 1")));
         Assert.Equal("TTTTTTTTT", Play.row(launcher, 1));
-        foreach (string key in Play.pathToFinish())
-        {
-            launcher.Run("key " + key);
-            if (Play.player.position.y == 1) break;
-        }
+        Play.walkToRow(launcher, 1);
         Assert.InRange(Play.timer(launcher.screen()), 18.6f, 18.75f);
         Assert.Equal("TTTTTTTTT", Play.row(launcher, 2));
         Assert.InRange(Play.timer(launcher.Run("wait 1")), 17.6f, 17.75f);
@@ -171,11 +167,7 @@ public class JobTests
     public void theConfirmDialogsReturnToTheMenuOrBuildANewMaze()
     {
         Launcher launcher = Play.game(2, 1, 2);
-        foreach (string key in Play.pathToFinish())
-        {
-            launcher.Run("key " + key);
-            if (Play.player.position.y == 1) break;
-        }
+        Play.walkToRow(launcher, 1);
         launcher.Run("wait 20");
         Assert.True(Play.player.levelComplete);
 

@@ -36,6 +36,15 @@ static class Play
         return float.Parse(screen.Substring(at, screen.IndexOf(' ', at) - at), CultureInfo.InvariantCulture);
     }
 
+    public static void walkToRow(Launcher launcher, int y)
+    {
+        foreach (string key in pathToFinish())
+        {
+            launcher.Run("key " + key);
+            if (player.position.y == y) return;
+        }
+    }
+
     /// <summary>The arrow keys of a shortest walk over open tiles from the player to the finish row.</summary>
     public static List<string> pathToFinish()
     {

@@ -80,11 +80,7 @@ public class RuleTests
     public void theCountdownAddsTimeOnlyAtANewRow()
     {
         Launcher launcher = Play.game(2, 1, 2);
-        foreach (string key in Play.pathToFinish())
-        {
-            launcher.Run("key " + key);
-            if (Play.player.position.y == 1) break;
-        }
+        Play.walkToRow(launcher, 1);
         float reached = Play.timer(launcher.screen());
         launcher.Run("key DownArrow");
         float paused = Play.timer(launcher.Run("wait 1"));
