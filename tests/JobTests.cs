@@ -61,13 +61,7 @@ public class JobTests
         Launcher launcher = Play.game(0, 1, 5);
         CubeSpawner spawner = Play.spawner;
         Assert.NotNull(Play.pathToFinish());
-        int barriers = 0;
-        foreach (CubeProperties tile in spawner.cubesSorted)
-        {
-            int x = (int)tile.position.x, y = (int)tile.position.y;
-            Assert.Equal(y > 0 && y < 15 && !spawner.route[x, y], tile.isBarrier);
-            if (tile.isBarrier) barriers++;
-        }
+        int barriers = Play.barriersFollowTheRoute();
         Transform meshes = spawner.batcher.transform;
         Assert.Equal(barriers, meshes.GetChild(0).GetComponent<MeshFilter>().mesh.vertices.Length);
         Assert.Equal(9 * 15 - barriers, meshes.GetChild(2).GetComponent<MeshFilter>().mesh.vertices.Length);
@@ -180,11 +174,7 @@ public class JobTests
         Assert.False(Play.player.levelComplete);
         Assert.Contains("Timer: 15.00", screen);
         Assert.NotEqual(before, Play.spawner.route);
-        foreach (CubeProperties tile in Play.spawner.cubesSorted)
-        {
-            int x = (int)tile.position.x, y = (int)tile.position.y;
-            Assert.Equal(y > 0 && y < 15 && !Play.spawner.route[x, y], tile.isBarrier);
-        }
+        Play.barriersFollowTheRoute();
 
         launcher.Run("key Escape");
         Assert.StartsWith("menu: mainmenu", launcher.Run("click Yes"));

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Globalization;
 using UnityEngine;
+using Xunit;
 
 /// <summary>Starts the game with no saved settings and reads what the scripts show.</summary>
 static class Play
@@ -34,6 +35,19 @@ static class Play
     {
         int at = screen.IndexOf("Timer: ") + 7;
         return float.Parse(screen.Substring(at, screen.IndexOf(' ', at) - at), CultureInfo.InvariantCulture);
+    }
+
+    /// <summary>Checks that exactly the middle tiles off the route are barriers, and counts them.</summary>
+    public static int barriersFollowTheRoute()
+    {
+        int height = spawner.route.GetLength(1), barriers = 0;
+        foreach (CubeProperties tile in spawner.cubesSorted)
+        {
+            int x = (int)tile.position.x, y = (int)tile.position.y;
+            Assert.Equal(y > 0 && y < height - 1 && !spawner.route[x, y], tile.isBarrier);
+            if (tile.isBarrier) barriers++;
+        }
+        return barriers;
     }
 
     public static void walkToRow(Launcher launcher, int y)

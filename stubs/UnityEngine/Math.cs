@@ -81,13 +81,8 @@ namespace UnityEngine
     public static class Random
     {
         static System.Random generator = new System.Random();
-        static int current;
 
-        public static int seed
-        {
-            get { return current; }
-            set { current = value; generator = new System.Random(value); }
-        }
+        public static int seed { set { generator = new System.Random(value); } }
 
         /// <summary>Both ends can come out.</summary>
         public static float Range(float min, float max)
