@@ -153,8 +153,9 @@ public class CubeSpawner : MonoBehaviour
         // once.
         if(confirmed)
         {
-            // The black screen covers the rebuild and is hidden again only after batching.
-            blackscreen.gameObject.SetActive(true);
+            // The black screen covers the rebuild and is hidden again after batching, so it shows
+            // only when the tiles are batched.
+            blackscreen.gameObject.SetActive(batchCubes);
             
             player.resetPosition();
             player.lastCube = null;
