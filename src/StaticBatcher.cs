@@ -37,8 +37,6 @@ public class StaticBatcher : MonoBehaviour
             if (cube.isBarrier) { cubes.Add(cube.gameObject); }
         }
         
-        // Replaced on the next line by ToArray, so this allocation is never read.
-        cubesGO = new GameObject[cubes.Count];
         cubesGO = cubes.ToArray();
 
 
@@ -101,7 +99,6 @@ public class StaticBatcher : MonoBehaviour
             if (!cube.isBarrier && cube.position.y != cubeSpawner.spawnArea.y-1) { cubes.Add(cube.gameObject); }
         }
 
-        cubesGO = new GameObject[cubes.Count];
         cubesGO = cubes.ToArray();
 
 
