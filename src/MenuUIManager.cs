@@ -321,10 +321,10 @@ public class MenuUIManager : MonoBehaviour
             {
                 // The grid is measured from the screen's left edge rather than from the track's
                 // start, so snapped points can be offset from the track ends before clamping.
-                slider.position = new Vector2(Mathf.Clamp(Mathf.Round(Input.GetTouch(0).position.x / threshold) * threshold, 0.152f * Screen.width, Screen.width - 0.152f * Screen.width), slider.position.y);
+                slider.position = new Vector2(Mathf.Clamp(Mathf.Round(Input.GetTouch(0).position.x / threshold) * threshold, min, max), slider.position.y);
             }
 
-            float percent = (slider.position.x - min) / (max - min);
+            float percent = (slider.position.x - min) / range;
             if (slider.gameObject.name.Contains("size"))
             {
                 PlayerPrefs.SetFloat("buttonSizeSlider", percent);
@@ -353,10 +353,10 @@ public class MenuUIManager : MonoBehaviour
             }
             else
             {
-                slider.position = new Vector2(Mathf.Clamp(Mathf.Round(Input.GetTouch(0).position.x / threshold) * threshold, 0.152f * Screen.width, 0.482f * Screen.width), slider.position.y);
+                slider.position = new Vector2(Mathf.Clamp(Mathf.Round(Input.GetTouch(0).position.x / threshold) * threshold, min, max), slider.position.y);
             }
             
-            float percent = (slider.position.x - min) / (max - min);
+            float percent = (slider.position.x - min) / range;
            
             PlayerPrefs.SetFloat("buttonPosXSlider", percent);
         } else if(slider.gameObject.tag == "rightHalfSlider")
@@ -373,10 +373,10 @@ public class MenuUIManager : MonoBehaviour
             }
             else
             {
-                slider.position = new Vector2(Mathf.Clamp(Mathf.Round(Input.GetTouch(0).position.x / threshold) * threshold, Screen.width - 0.482f * Screen.width, Screen.width - 0.152f * Screen.width), slider.position.y);
+                slider.position = new Vector2(Mathf.Clamp(Mathf.Round(Input.GetTouch(0).position.x / threshold) * threshold, min, max), slider.position.y);
             }
 
-            float percent = (slider.position.x - min) / (max - min);
+            float percent = (slider.position.x - min) / range;
 
             PlayerPrefs.SetFloat("buttonPosYSlider", percent);
         }
