@@ -10,7 +10,7 @@ public class CountdownTarget : MonoBehaviour
     public float yPos;
 
     PlayerController player;
-    CubeSpawner cs;
+    CubeSpawner cubeSpawner;
     private bool initialised;
     private CubeProperties[,] cubes;
     private float timer;
@@ -20,7 +20,7 @@ public class CountdownTarget : MonoBehaviour
     private void Start()
     {
         player = FindObjectOfType<PlayerController>();
-        cs = FindObjectOfType<CubeSpawner>();
+        cubeSpawner = FindObjectOfType<CubeSpawner>();
         yPos = 0;
     }
     public void Update()
@@ -30,17 +30,17 @@ public class CountdownTarget : MonoBehaviour
             initialised = true;
             // Initialised on the first Update rather than in Start, so the spawner's grid already
             // exists when it is copied.
-            cubes = new CubeProperties[cs.cubesSorted.GetLength(0), cs.cubesSorted.GetLength(1)];
-            System.Array.Copy(cs.cubesSorted, cubes, cs.cubesSorted.Length);
+            cubes = new CubeProperties[cubeSpawner.cubesSorted.GetLength(0), cubeSpawner.cubesSorted.GetLength(1)];
+            System.Array.Copy(cubeSpawner.cubesSorted, cubes, cubeSpawner.cubesSorted.Length);
 
             // Starting time grows with difficulty: 0 gives 5, 1 gives 15, 2 gives round(5 + 28.28)
             // = 33, 3 gives round(5 + 51.96) = 57.
-            timer = Mathf.Round(5 + 10*Mathf.Pow(cs.difficulty, 1.5f));
+            timer = Mathf.Round(5 + 10*Mathf.Pow(cubeSpawner.difficulty, 1.5f));
         } else
         {
             // The clock only runs between the first and last rows, so standing on the start or
             // finish row pauses it.
-            if(player.position.y != 0 && player.position.y != cs.spawnArea.y-1 && timer > 0)
+            if(player.position.y != 0 && player.position.y != cubeSpawner.spawnArea.y-1 && timer > 0)
             {
                 timer -= Time.deltaTime;
             } else if(timer < 0)
@@ -61,10 +61,10 @@ public class CountdownTarget : MonoBehaviour
                 // Reaching the start row sets the target but grants no bonus time.
                 if(player.position.y != 0)
                 {
-                    if(cs.difficulty > 0)
+                    if(cubeSpawner.difficulty > 0)
                     {
                         // Difficulty 1 adds about 3.74 s per row, difficulty 3 about 14.6 s.
-                        timer += 2.5f * Mathf.Pow(cs.difficulty*1.4f, 1.2f);
+                        timer += 2.5f * Mathf.Pow(cubeSpawner.difficulty*1.4f, 1.2f);
                     }
                     else
                     {

@@ -190,19 +190,19 @@ public class CubeSpawner : MonoBehaviour
         }
 
         // The -0.5 to width-0.5 range gives every column a roughly even chance after rounding.
-        int route_ = Mathf.RoundToInt(Random.Range(-0.5f, spawnArea.x - 0.5f));
+        int column = Mathf.RoundToInt(Random.Range(-0.5f, spawnArea.x - 0.5f));
 
         for (int i = 1; i < spawnArea.y-1; i++)
         {
-            route[route_, i] = true;
+            route[column, i] = true;
             for (int j = 0; j < Mathf.RoundToInt(Random.Range(1, spawnArea.x*0.65f)); j++)
             {
                 // The ±1.499 range rounds to -1, 0 or 1, so the path moves at most one column per
                 // step.
                 int horizontal = Mathf.RoundToInt(Random.Range(-1.499f, 1.499f));
 
-                route[(Mathf.RoundToInt(Mathf.Clamp(route_ + horizontal, 0, spawnArea.x-1))), i] = true;
-                route_ = Mathf.RoundToInt(Mathf.Clamp(route_ + horizontal, 0, spawnArea.x-1));
+                route[Mathf.RoundToInt(Mathf.Clamp(column + horizontal, 0, spawnArea.x-1)), i] = true;
+                column = Mathf.RoundToInt(Mathf.Clamp(column + horizontal, 0, spawnArea.x-1));
             }
         }
         routeCreated = true;
